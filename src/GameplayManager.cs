@@ -141,7 +141,7 @@ public class GameplayManager
 		// firing.
 		if (playfieldIndex == 0)
 		{
-			if (gameManager.controls == Controls.POINT_AND_CLICK)
+			if (gameManager.controls == Controls.ONE_TAP)
 			{
 				// Point and click: holding the button aims, and the shot fires on the first update
 				// after release, because wasMouseClicked carries the press across frames.
@@ -353,7 +353,7 @@ public class GameplayManager
 					// classic set.
 					flag = (boardRand.nextFloat() < 0.5f);
 				}
-				else if (gameManager.options.snoodSet == SnoodSet.CLASSIC)
+				else if (gameManager.options.snoodSet == SnoodSet.Classic)
 				{
 					flag = true;
 				}
@@ -361,7 +361,7 @@ public class GameplayManager
 				if (i < getBoardLastRow())
 				{
 					snood = GameManager.InstanciateSnood();
-					snood.InitSnood(snoodTypeEnum, randomStartingMood, flag ? SnoodSet.CLASSIC : SnoodSet.BOSS, SnoodStateEnum.SNOOD_STATE_IN_BOARD, i, j, gameManager, this);
+					snood.InitSnood(snoodTypeEnum, randomStartingMood, flag ? SnoodSet.Classic : SnoodSet.New, SnoodStateEnum.SNOOD_STATE_IN_BOARD, i, j, gameManager, this);
 					snood.xPos = snoodBoard.getXPosition(j, i);
 					snood.yPos = snoodBoard.getYPosition(j, i);
 					snood.draw();
@@ -387,7 +387,7 @@ public class GameplayManager
 				SnoodTypeEnum puzzleEntry = puzzle.getPuzzleEntry(i, j);
 				SnoodMoodEnum randomStartingMood = gameManager.getRandomStartingMood(moodRand);
 				// Row 12 is always left empty, even if the puzzle has an entry for it.
-				if (puzzleEntry != SnoodTypeEnum.SNOOD_TYPE_NONE && i < 12)
+				if (puzzleEntry != SnoodTypeEnum.SNOOD_TYPE_INVALID && i < 12)
 				{
 					if (puzzle.isMagicSnoodPuzzle())
 					{

@@ -557,13 +557,13 @@ public class Gun
 			}
 		}
 		else
-		if (gameManager.options.snoodSet == SnoodSet.SET1)
+		if (gameManager.options.snoodSet == SnoodSet.Classic)
 		{
 			shouldBeOnSheet2 = true;
 		}
 		
 		snoodNextToFire = GameManager.InstanciateSnood();
-		snoodNextToFire.InitSnood(type, SnoodMoodEnum.SNOOD_MOOD_NEUTRAL, shouldBeOnSheet2 ? SnoodSet.SET1 : SnoodSet.SET2, SnoodStateEnum.SNOOD_STATE_IN_GUN, 0, 0, gameManager, gameplayManager);
+		snoodNextToFire.InitSnood(type, SnoodMoodEnum.SNOOD_MOOD_NEUTRAL, shouldBeOnSheet2 ? SnoodSet.Classic : SnoodSet.New, SnoodStateEnum.SNOOD_STATE_IN_GUN, 0, 0, gameManager, gameplayManager);
 		snoodNextToFire.xPos = Gun.SNOOD_NEXT_TO_FIRE_X_POSITION;
 		snoodNextToFire.yPos = Gun.SNOOD_NEXT_TO_FIRE_Y_POSITION;
 		snoodNextToFire.draw();
@@ -654,13 +654,13 @@ public class Gun
 			}
 		}
 		else
-		if (gameManager.options.snoodSet == SnoodSet.SET1)
+		if (gameManager.options.snoodSet == SnoodSet.Classic)
 		{
 			shouldBeOnSheet2 = true;
 		}
 		
 		snoodOnDeck = GameManager.InstanciateSnood();
-		snoodOnDeck.InitSnood(type, SnoodMoodEnum.SNOOD_MOOD_NEUTRAL, shouldBeOnSheet2 ? SnoodSet.SET1 : SnoodSet.SET2, SnoodStateEnum.SNOOD_STATE_ON_DECK, 0, 0, gameManager, gameplayManager);
+		snoodOnDeck.InitSnood(type, SnoodMoodEnum.SNOOD_MOOD_NEUTRAL, shouldBeOnSheet2 ? SnoodSet.Classic : SnoodSet.New, SnoodStateEnum.SNOOD_STATE_ON_DECK, 0, 0, gameManager, gameplayManager);
 		snoodOnDeck.xPos = SNOOD_ON_DECK_X_POSITION;
 		snoodOnDeck.yPos = SNOOD_ON_DECK_Y_POSITION;
 		snoodOnDeck.draw();

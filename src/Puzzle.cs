@@ -600,7 +600,7 @@ public class Puzzle
         // Only puzzle mode has a last puzzle; every other mode always reports a next one. For Easy
         // (start 19), puzzle 35 gives 36 >= 37, which is false, so there is a next puzzle; puzzle
         // 36 gives 37 >= 37, so there is none.
-        if (gameManager.options.gameType == GameTypeEnum.GAME_TYPE_PUZZLE) {
+        if (gameManager.options.mode == GameModeEnum.Puzzle) {
             if (puzzleNumber + 1 >= getStartingPuzzleNumber () + NUM_PUZZLES_PER_DIFFICULTY_IN_PUZZLE_MODE) {
                 return false;
             }

@@ -253,7 +253,7 @@ public class Snood : MonoBehaviour
                     /* They're always in the same pose */
                     blinking = false;
                 }
-                else if (mood == SnoodMoodEnum.SNOOD_MOOD_AFRAID || mood == SnoodMoodEnum.SNOOD_MOOD_ANGRY ||
+                else if (mood == SnoodMoodEnum.SNOOD_MOOD_NEUTRAL || mood == SnoodMoodEnum.SNOOD_MOOD_ANGRY ||
                     mood == SnoodMoodEnum.SNOOD_MOOD_WORRIED || mood == SnoodMoodEnum.SNOOD_MOOD_SAD || mood == SnoodMoodEnum.SNOOD_MOOD_DYING)
                 {
                     /* Blinking! */

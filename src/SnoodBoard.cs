@@ -305,7 +305,7 @@ public class SnoodBoard
 					// returns.
 					snoodsRemovedCount = gameplayManager.recalculateBoardLists(); 
 
-					if( rockSnood.snoodSet == SnoodSetEnum.kClassic )
+					if( rockSnood.snoodSet == SnoodSet.Classic )
 					{
 						AudioManager.ins.rockExplode.Play();
 					}
@@ -773,7 +773,7 @@ public class SnoodBoard
 			rockSnoodActiveTime = 0.0f;
 			rockSnoodCol = snoodToAttach.col;
 			rockSnoodRow = snoodToAttach.row;
-			if( snoodToAttach.snoodSet == SnoodSetEnum.kClassic )
+			if( snoodToAttach.snoodSet == SnoodSet.Classic )
 			{
 				AudioManager.ins.stoneRumble.Play();
 			}
