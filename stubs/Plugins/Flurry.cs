@@ -19,7 +19,7 @@ public static class FlurryAndroidManager
 
 public static class FlurryAndroid
 {
-	internal static readonly List<string> calls = new List<string>();
+	internal static List<string> calls = new List<string>();
 
 	private static void Record(string call)
 	{
