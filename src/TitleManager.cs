@@ -277,6 +277,7 @@ public class TitleManager : MonoBehaviour {
 		panelJake.Dismiss();
 		panelGeneralUI.Dismiss();
 		panelCredits.BringIn();
+		UIManager.instance.blockInput = false;
 	}
 	
 	public IEnumerator ShowPlayButtons(){

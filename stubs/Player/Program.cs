@@ -113,8 +113,9 @@ internal static class Host
 		GameManager game = null;
 		foreach (GameObject go in Visible())
 		{
-			if (go.GetComponent<SpriteText>() is SpriteText text && text.Text != "") s.AppendLine("text   " + go.name + ": " + text.Text);
-			if (go.GetComponent<UILabel>() is UILabel label && label.text != "") s.AppendLine("text   " + go.name + ": " + label.text);
+			string path = go.transform.parent == null ? go.name : go.transform.parent.name + "/" + go.name;
+			if (go.GetComponent<SpriteText>() is SpriteText text && text.Text != "") s.AppendLine("text   " + path + ": " + text.Text);
+			if (go.GetComponent<UILabel>() is UILabel label && label.text != "") s.AppendLine("text   " + path + ": " + label.text);
 			if (go.GetComponent<UIStateToggleBtn>() is UIStateToggleBtn toggle) s.AppendLine("button " + go.name + " (" + toggle.StateName + ")");
 			else if (go.GetComponent<AutoSpriteControlBase>() != null || go.GetComponent<UIButtonMessage>() != null) s.AppendLine("button " + go.name);
 			if (go.GetComponent<PackedSprite>() is PackedSprite sprite && sprite.GetCurAnim() != null && sprite.GetCurAnim().name != null)

@@ -16,6 +16,12 @@ public class UIManager : MonoBehaviour
 	{
 		instance = this;
 	}
+
+	/// <summary>EZ GUI's manager belongs to a scene, so a newly loaded scene starts with input unblocked.</summary>
+	void OnLevelWasLoaded()
+	{
+		blockInput = false;
+	}
 }
 
 public class UIPanelBase : MonoBehaviour

@@ -63,7 +63,7 @@ namespace UnityEngine
 			foreach (GameObject go in objects.ToArray()) if (!go.destroyed && !go.IsPrefab) yield return go;
 		}
 
-		/// <summary>One frame: scene loads, Start, physics, Update, coroutines, LateUpdate, Destroy.</summary>
+		/// <summary>One frame: scene loads (then OnLevelWasLoaded), Start, physics, Update, coroutines, LateUpdate, Destroy.</summary>
 		internal static void Step()
 		{
 			foreach ((string name, bool additive) in toLoad.ToArray())
@@ -73,6 +73,8 @@ namespace UnityEngine
 					foreach (GameObject go in objects.ToArray())
 						if (!go.transform.root.gameObject.kept) DestroyNow(go);
 				Build(scenes[name]);
+				if (!additive)
+					foreach (MonoBehaviour mb in behaviours.ToArray()) if (mb.running) mb.Call("OnLevelWasLoaded");
 			}
 			Time.Advance();
 			foreach (MonoBehaviour mb in Running())
