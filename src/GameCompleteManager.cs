@@ -297,6 +297,7 @@ public class GameCompleteManager : MonoBehaviour
     protected void resetDifficulty()
     {
         GameSetup.difficulty = GameSetup.startDifficulty;
+        gameManager.options.setInGameDifficulty(GameSetup.startDifficulty);
     }
 
     protected void increaseDifficulty()

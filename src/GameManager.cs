@@ -577,6 +577,10 @@ public class GameManager : MonoBehaviour
                 }
             }
         }
+        else if(state == GameState.GameOver && Input.GetKeyDown(KeyCode.Escape))
+        {
+            GameCompleteManager.OnEscape();
+        }
 
         draw();
     }
