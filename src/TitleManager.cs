@@ -129,7 +129,7 @@ public class TitleManager : MonoBehaviour {
 			{
 				InstructionManager_Addin.onRemoveInstructions();
 			}
-			else
+			else if(!UIManager.instance.blockInput)
 			{
 				// hit escape on menu
 				Application.Quit();
