@@ -10,13 +10,14 @@ internal static class Play
 	internal static Gun Gun { get { return Field.gun; } }
 
 	/// <summary>A fresh install that has seen the first-time instructions and tip starts a game from the menu.</summary>
-	internal static void Start(string modeButton, DifficultyEnum difficulty = DifficultyEnum.Child, Controls controls = Controls.ONE_TAP)
+	internal static void Start(string modeButton, DifficultyEnum difficulty = DifficultyEnum.Child, Controls controls = Controls.ONE_TAP, SnoodSet snoodSet = SnoodSet.Classic)
 	{
 		Launch.Fresh();
 		PlayerData.firstTimeInstructionShown = true;
 		PlayerData.firstTimeHowToPauseShown = true;
 		PlayerData.difficulty = difficulty;
 		PlayerData.controlScheme = controls;
+		PlayerData.snoodSet = snoodSet;
 		Launch.Run("tap button play", "wait 1", "tap " + modeButton, "wait 0.2");
 	}
 
