@@ -28,15 +28,12 @@ namespace UnityEngine
 			go.transform.root.gameObject.kept = true;
 		}
 
+		/// <summary>The components of that type on active scene objects.</summary>
 		public static Object[] FindSceneObjectsOfType(Type type)
 		{
 			List<Object> found = new List<Object>();
 			foreach (GameObject go in Engine.SceneObjects())
-			{
-				if (!go.active) continue;
-				if (type.IsInstanceOfType(go)) found.Add(go);
-				foreach (Component c in go.components) if (type.IsInstanceOfType(c)) found.Add(c);
-			}
+				if (go.active) found.AddRange(go.components.FindAll(type.IsInstanceOfType));
 			return found.ToArray();
 		}
 
@@ -51,7 +48,6 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public override bool Equals(object other) { return other is Object o ? this == o : base.Equals(other); }
 		public override int GetHashCode() { return id; }
-		public override string ToString() { return name; }
 	}
 
 	public sealed class GameObject : Object
@@ -102,7 +98,7 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 
-		public Component GetComponent(Type type)
+		internal Component GetComponent(Type type)
 		{
 			foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
@@ -148,7 +144,6 @@ namespace UnityEngine
 		public override string name { get { return go.name; } set { go.name = value; } }
 
 		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
 	}
 
 	public class Behaviour : Component
@@ -214,8 +209,6 @@ namespace UnityEngine
 			co.Step();
 			return co;
 		}
-
-		public void StopAllCoroutines() { coroutines.Clear(); }
 	}
 
 	public class YieldInstruction { }
@@ -294,8 +287,6 @@ namespace UnityEngine
 		}
 
 		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-
-		public int childCount { get { return children.Count; } }
 
 		/// <summary>A direct child by name, active or not.</summary>
 		public Transform Find(string name)
