@@ -42,7 +42,8 @@ internal static class Host
 		switch (words[0])
 		{
 			case "look":
-				return Look();
+				said = Look();
+				break;
 			case "wait":
 				for (int i = (int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) * 60f); i > 0; i--) Engine.Step();
 				return "";

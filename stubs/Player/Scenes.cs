@@ -243,13 +243,13 @@ internal static class Scenes
 
 		GameObject manager = Obj("game manager");
 		GameManager game = manager.AddComponent<GameManager>();
-		game.snoodPrefab = Prefab("snood");
+		game.snoodPrefab = Prefab("piece");
 		game.snoodPrefab.AddComponent<Snood>();
 		game.starField = starField;
 		SnoodSetManager sets = manager.AddComponent<SnoodSetManager>();
 		sets.gunPrefabs = new[] { GunPrefab("gun classic"), GunPrefab("gun new") };
 		sets.backgroundPrefabs = new[] { BackgroundPrefab("background classic"), BackgroundPrefab("background new") };
-		sets.snoodPrefabs = new[] { Prefab("snood sprite classic"), Prefab("snood sprite new") };
+		sets.snoodPrefabs = new[] { Prefab("piece sprite classic"), Prefab("piece sprite new") };
 		foreach (GameObject sprite in sets.snoodPrefabs) sprite.AddComponent<PackedSprite>();
 		sets.setVariables = new[] {
 			new SnoodSetVariables { energy0XPosition = -1.2f, energy100XPosition = 1.2f },

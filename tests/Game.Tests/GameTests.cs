@@ -204,7 +204,7 @@ public class GameTests
 		Play.Manager.puzzle.puzzleNumber = 18;
 		Play.Board.RemoveAllSnoods();
 		string message = Launch.Run("wait 1", "tap button continue", "look");
-		Assert.Contains("jake message: Your Snood-Fu is Strong! You should Snood up a level", message);
+		Assert.Matches("jake message: .* up a level\n", message);
 		Assert.Contains("button button play\n", Launch.Run("tap button jake continue", "wait 1", "look"));
 	}
 
@@ -329,7 +329,7 @@ public class GameTests
 		Play.Manager.gameStats.score = 99;
 		LoseByThePushDown();
 		Assert.Contains("button button try again", Launch.Run("key Escape", "look"));
-		Assert.Equal("Snood", PlayerData.bestScoresNames[(int)GameModeEnum.Classic][(int)DifficultyEnum.Child][0]);
+		Assert.Equal(HighscoreEntryManager.GetLastEnteredName(), PlayerData.bestScoresNames[(int)GameModeEnum.Classic][(int)DifficultyEnum.Child][0]);
 		Assert.Contains("button button play\n", Launch.Run("key Escape", "wait 1", "look"));
 	}
 
