@@ -2,7 +2,6 @@
 // builders the host registers, the frame order, deferred Destroy and Instantiate of prefabs. Only
 // the player and the tests drive it.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
