@@ -58,13 +58,14 @@ public class GameTests
 	}
 
 	[Fact]
-	public void BankShotsAndStreaksGiveTheStyleBonus()
+	public void BankShotsAndStreaksGiveTheStyleBonusAndRemovalsDrainTheEnergy()
 	{
 		Play.Start("button classic");
 		Play.SetBoard("333000007", "200000000");
 		Play.Fire(SnoodTypeEnum.SNOOD_TYPE_JAKE, -3.1f, 1f);
 		Assert.Equal(1, Play.Gun.numBanksLastFired);
 		Assert.Equal(25, Play.Manager.gameStats.styleBonus);
+		Assert.Equal(0f, Play.Gun.energyTarget);
 		Assert.Contains("fireSnood, fanfare02 1", Look());
 
 		Play.SetBoard("000030007", "000030000", "000002000");

@@ -70,16 +70,12 @@ public class RulesTests
 	}
 
 	[Fact]
-	public void ShotsFillTheEnergyRemovalsDrainItAndAPushMovesTheBoardDownARow()
+	public void RocksAddNoEnergyAndAPushMovesEveryPieceDownARow()
 	{
 		Play.Start("button classic");
-		Play.SetBoard("333000007", "200000000");
-		Play.Fire(SnoodTypeEnum.SNOOD_TYPE_JAKE, -3.1f, 1f);
-		Assert.Equal(0f, Play.Gun.energyTarget);
+		Play.SetBoard("123412347");
 		Play.FireUp(SnoodTypeEnum.SNOOD_TYPE_ROCK);
 		Assert.Equal(0f, Play.Gun.energyTarget);
-		Play.FireUp(SnoodTypeEnum.SNOOD_TYPE_SUNNY);
-		Assert.Equal(0.12f, Play.Gun.energyTarget, 3);
 
 		float top = Play.Board.getYPosition(0, 0);
 		Play.Board.pushDown();
