@@ -122,7 +122,7 @@ internal static class Host
 			if (go.GetComponent<PackedSprite>() is PackedSprite sprite && sprite.GetCurAnim() != null && sprite.GetCurAnim().name != null)
 				s.AppendLine("sprite " + go.name + ": " + sprite.GetCurAnim().name);
 			if (go.GetComponent<UISprite>() is UISprite ui && ui.spriteName != null) s.AppendLine("sprite " + go.name + ": " + ui.spriteName);
-			if (go.GetComponent<GameManager>() != null) game = go.GetComponent<GameManager>();
+			game = go.GetComponent<GameManager>() ?? game;
 		}
 		if (game != null && game.gameplayManagerArray != null && GameObject.Find("snoods container") != null)
 		{

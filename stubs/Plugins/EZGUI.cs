@@ -88,15 +88,21 @@ public class AutoSpriteControlBase : MonoBehaviour
 	}
 
 	/// <summary>A tap: the input delegate, then methodToInvoke, public or not. False while input is blocked.</summary>
-	internal virtual bool Tap()
+	internal bool Tap()
 	{
 		if (UIManager.instance != null && UIManager.instance.blockInput) return false;
+		Advance();
 		POINTER_INFO ptr = new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP };
 		if (inputDelegate != null) inputDelegate(ref ptr);
 		if (scriptWithMethodToInvoke != null && methodToInvoke != "")
 			scriptWithMethodToInvoke.GetType().GetMethod(methodToInvoke, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
 				.Invoke(scriptWithMethodToInvoke, null);
 		return true;
+	}
+
+	/// <summary>What a control does to itself when tapped, before the delegate and the method run.</summary>
+	internal virtual void Advance()
+	{
 	}
 }
 
@@ -124,11 +130,9 @@ public class UIStateToggleBtn : AutoSpriteControlBase
 		state = Array.IndexOf(states, stateName);
 	}
 
-	internal override bool Tap()
+	internal override void Advance()
 	{
-		if (UIManager.instance != null && UIManager.instance.blockInput) return false;
 		state = (state + 1) % states.Length;
-		return base.Tap();
 	}
 }
 
