@@ -282,7 +282,7 @@ public class GameTests
 	[Fact]
 	public void PausingSavesTheGameAndResumeRebuildsItUntilPlayGoesOn()
 	{
-		Play.Start("button classic", DifficultyEnum.Medium);
+		Play.Start("button classic", DifficultyEnum.Hard);
 		Play.FireUp(SnoodTypeEnum.SNOOD_TYPE_SUNNY);
 		string board = Play.Rows();
 		SnoodTypeEnum inGun = Play.Gun.snoodNextToFire.type, onDeck = Play.Gun.snoodOnDeck.type;
@@ -296,7 +296,7 @@ public class GameTests
 		Assert.Equal(onDeck, Play.Gun.snoodOnDeck.type);
 		Assert.Equal(energy, Play.Gun.energyTarget);
 		Assert.Equal(1, Play.Manager.gameStats.snoodsUsed);
-		Assert.Equal(DifficultyEnum.Medium, Play.Manager.options.difficulty);
+		Assert.Equal(DifficultyEnum.Hard, Play.Manager.options.difficulty);
 		Assert.False(PlayerPrefsEx.GetBool(GameManager.KEY_VALID_SAVE_GAME));
 	}
 
