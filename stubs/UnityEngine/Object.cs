@@ -196,8 +196,9 @@ namespace UnityEngine
 				methods[(type, methodName)] = m;
 			}
 			if (m == null) return null;
+			// As the engine does, a script's exception is logged and the frame goes on.
 			try { return m.Invoke(this, null); }
-			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+			catch (TargetInvocationException e) { Debug.Log(e.InnerException); return null; }
 		}
 
 		/// <summary>Runs the routine to its first yield at once; an inactive object starts none.</summary>
@@ -232,7 +233,10 @@ namespace UnityEngine
 		{
 			if (done || Time.time < resumeAt || (waitingFor != null && !waitingFor.done)) return;
 			waitingFor = null;
-			if (!routine.MoveNext()) { done = true; return; }
+			bool more;
+			try { more = routine.MoveNext(); }
+			catch (Exception e) { Debug.Log(e); more = false; }
+			if (!more) { done = true; return; }
 			if (routine.Current is WaitForSeconds w) resumeAt = Time.time + w.seconds;
 			else if (routine.Current is Coroutine c) waitingFor = c;
 		}

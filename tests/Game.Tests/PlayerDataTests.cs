@@ -1,3 +1,5 @@
+using System.IO;
+using UnityEngine;
 using Xunit;
 
 public class PlayerDataTests
@@ -72,5 +74,22 @@ public class PlayerDataTests
 		Assert.True(PlayerData.gamePurchased);
 		Assert.Equal(2, (int)PlayerData.GetStat(StatType.GAMES_PLAYED).totalValue);
 		Assert.Equal("ZED", PlayerData.bestScoresNames[(int)GameModeEnum.TimeAttack][(int)DifficultyEnum.Medium][0]);
+	}
+
+	[Fact]
+	public void QuittingOnTheStorysOpeningCinematicStillSavesTheMenusSettings()
+	{
+		string file = Path.GetTempFileName();
+		PlayerPrefs.Reset(file);
+		Launch.Restart();
+		Launch.Run("wait 1", "tap button play", "wait 1", "tap button difficulty");
+		GameObject.Find("title").GetComponent<TitleManager>().OnButtonPlayStory();
+		Assert.Contains("sprite cinematic 1: Cinematic01", Launch.Run("wait 1", "look"));
+		Launch.Run("quit");
+
+		PlayerPrefs.Reset(file);
+		Launch.Restart();
+		Assert.Equal(DifficultyEnum.Easy, PlayerData.difficulty);
+		File.Delete(file);
 	}
 }
