@@ -1,7 +1,7 @@
 // Stand-in for the engine's scene files, which cannot be had here: each builder creates, in code,
 // only the objects the game's scripts look up or bind, with their inspector fields set and their
-// buttons wired, as the engine does when it loads a scene. Art and sound are blank. Menu scenes
-// use pixel units (a camera of size 480); the game scene uses world units.
+// buttons wired, as the engine does when it loads a scene. Art and sound are blank. Every scene
+// uses the world units the scripts assume: its main camera ends at size 4.8 on the 640 x 960 screen.
 using System.Reflection;
 using UnityEngine;
 
@@ -37,79 +37,79 @@ internal static class Scenes
 
 	static void Menu()
 	{
-		Camera cam = MainCamera(480f);
+		Camera cam = MainCamera(4.8f);
 		TitleManager title = Obj("title").AddComponent<TitleManager>();
-		Loading(0f, -440f);
+		Loading(0f, -4.4f);
 
 		GameObject menu = Panel("menu");
-		Button<UIButtonBase>("button play", menu, 0f, 100f, title, "OnPlayButton");
+		Button<UIButtonBase>("button play", menu, 0f, 1f, title, "OnPlayButton");
 		Button<UIButtonBase>("button instructions", menu, 0f, 0f, title, "OnInstructionsButton");
-		Button<UIButtonBase>("button highscore", menu, 0f, -100f, title, "OnHighscoresButton");
+		Button<UIButtonBase>("button highscore", menu, 0f, -1f, title, "OnHighscoresButton");
 
 		GameObject general = Panel("general menu ui");
-		UIButtonBase about = Button<UIButtonBase>("button about", general, -200f, -400f, title, "OnAboutButton");
+		UIButtonBase about = Button<UIButtonBase>("button about", general, -2f, -4f, title, "OnAboutButton");
 		about.renderCamera = cam;
 		about.gameObject.AddComponent<BoxCollider>();
 		about.gameObject.AddComponent<CameraColliderCompensate>();
-		Button<UIStateToggleBtn>("music", general, 100f, -400f, title, "ToggleMusic");
-		Button<UIStateToggleBtn>("sounds", general, 200f, -400f, title, "ToggleSFX");
-		Button<UIButtonBase>("button unlock", general, 0f, -300f, title, "OnUnlockButton");
+		Button<UIStateToggleBtn>("music", general, 1f, -4f, title, "ToggleMusic");
+		Button<UIStateToggleBtn>("sounds", general, 2f, -4f, title, "ToggleSFX");
+		Button<UIButtonBase>("button unlock", general, 0f, -3f, title, "OnUnlockButton");
 
 		Panel("panel jake");
 		GameObject credits = Panel("credits");
-		Add<SpriteText>("credits text", credits, 0f, 100f).Text = "Credits";
-		Button<UIButtonBase>("button credits back", credits, 0f, -200f, title, "OnCreditBackButton");
+		Add<SpriteText>("credits text", credits, 0f, 1f).Text = "Credits";
+		Button<UIButtonBase>("button credits back", credits, 0f, -2f, title, "OnCreditBackButton");
 
 		GameObject play = Panel("play menu");
-		Button<UIButtonBase>("button snood set", play, -150f, 250f, title, "OnButtonSnoodSet");
-		Add<PackedSprite>("label snood set", play, 50f, 250f);
-		Button<UIButtonBase>("button difficulty", play, -150f, 150f, title, "OnButtonDifficulty");
-		Add<PackedSprite>("label difficulty", play, 50f, 150f);
-		Button<UIButtonBase>("button controls", play, -150f, 50f, title, "OnButtonControls");
-		Add<PackedSprite>("label controls", play, 50f, 50f);
-		Button<UIButtonBase>("button classic", play, -150f, -100f, title, "OnButtonPlayClassic");
-		Button<UIButtonBase>("button time attack", play, 150f, -100f, title, "OnButtonPlayTimeAttack");
-		Button<UIButtonBase>("button puzzle", play, -150f, -200f, title, "OnButtonPlayPuzzle");
-		Button<UIButtonBase>("button resume", play, 150f, -200f, title, "OnButtonResume");
-		Button<UIButtonBase>("button play back", play, 0f, -350f, title, "OnButtonPlayBack");
+		Button<UIButtonBase>("button snood set", play, -1.5f, 2.5f, title, "OnButtonSnoodSet");
+		Add<PackedSprite>("label snood set", play, 0.5f, 2.5f);
+		Button<UIButtonBase>("button difficulty", play, -1.5f, 1.5f, title, "OnButtonDifficulty");
+		Add<PackedSprite>("label difficulty", play, 0.5f, 1.5f);
+		Button<UIButtonBase>("button controls", play, -1.5f, 0.5f, title, "OnButtonControls");
+		Add<PackedSprite>("label controls", play, 0.5f, 0.5f);
+		Button<UIButtonBase>("button classic", play, -1.5f, -1f, title, "OnButtonPlayClassic");
+		Button<UIButtonBase>("button time attack", play, 1.5f, -1f, title, "OnButtonPlayTimeAttack");
+		Button<UIButtonBase>("button puzzle", play, -1.5f, -2f, title, "OnButtonPlayPuzzle");
+		Button<UIButtonBase>("button resume", play, 1.5f, -2f, title, "OnButtonResume");
+		Button<UIButtonBase>("button play back", play, 0f, -3.5f, title, "OnButtonPlayBack");
 
-		Button<UIButtonBase>("button story", null, 0f, -280f, title, "OnButtonPlayStory");
+		Button<UIButtonBase>("button story", null, 0f, -2.8f, title, "OnButtonPlayStory");
 	}
 
 	static void Highscores()
 	{
-		MainCamera(480f);
+		MainCamera(4.8f);
 		HighscoresManager scores = Obj("highscores").AddComponent<HighscoresManager>();
-		Loading(0f, -440f);
+		Loading(0f, -4.4f);
 		GameObject panels = Obj("panels");
 		GameObject table = Panel("Highscore Panel", panels);
 		scores.buttons = new[] {
-			Button<UIStateToggleBtn>("button classic", table, -200f, 400f, scores, "OnButtonClassic"),
-			Button<UIStateToggleBtn>("button time attack", table, 0f, 400f, scores, "OnButtonTimeAttack"),
-			Button<UIStateToggleBtn>("button puzzle", table, 200f, 400f, scores, "OnButtonPuzzle"),
+			Button<UIStateToggleBtn>("button classic", table, -2f, 4f, scores, "OnButtonClassic"),
+			Button<UIStateToggleBtn>("button time attack", table, 0f, 4f, scores, "OnButtonTimeAttack"),
+			Button<UIStateToggleBtn>("button puzzle", table, 2f, 4f, scores, "OnButtonPuzzle"),
 		};
 		for (int row = 0; row < 15; row++)
 		{
-			GameObject line = Obj(AppSettings.diffNameLookup[row / 3] + " " + (row % 3 + 1), table, 0f, 320f - row * 40f);
-			Add<SpriteText>("name", line, -100f, 0f);
-			Add<SpriteText>("score", line, 100f, 0f);
+			GameObject line = Obj(AppSettings.diffNameLookup[row / 3] + " " + (row % 3 + 1), table, 0f, 3.2f - row * 0.4f);
+			Add<SpriteText>("name", line, -1f, 0f);
+			Add<SpriteText>("score", line, 1f, 0f);
 		}
-		Button<UIButtonBase>("button done", table, -150f, -400f, scores, "OnButtonDone");
-		Button<UIButtonBase>("button reset", table, 150f, -400f, scores, "OnButtonReset");
+		Button<UIButtonBase>("button done", table, -1.5f, -4f, scores, "OnButtonDone");
+		Button<UIButtonBase>("button reset", table, 1.5f, -4f, scores, "OnButtonReset");
 
 		GameObject sure = Panel("are you sure panel", panels);
 		scores.panelAreYouSure = sure.GetComponent<UIEZPanel>();
-		scores.buttonResetYes = Button<UIButtonBase>("button yes", sure, -100f, -100f, scores, "OnButtonResetYes");
-		scores.buttonResetNo = Button<UIButtonBase>("button no", sure, 100f, -100f, scores, "OnButtonResetNo");
-		scores.spriteJake = Add<PackedSprite>("jake", sure, 0f, 100f);
-		scores.spriteAreYouSureBallon = Add<PackedSprite>("balloon", sure, 0f, 200f);
+		scores.buttonResetYes = Button<UIButtonBase>("button yes", sure, -1f, -1f, scores, "OnButtonResetYes");
+		scores.buttonResetNo = Button<UIButtonBase>("button no", sure, 1f, -1f, scores, "OnButtonResetNo");
+		scores.spriteJake = Add<PackedSprite>("jake", sure, 0f, 1f);
+		scores.spriteAreYouSureBallon = Add<PackedSprite>("balloon", sure, 0f, 2f);
 		panels.AddComponent<UIPanelManager>();
 	}
 
 	/// <summary>The additive pages over the menu or the game, or the standalone screen.</summary>
 	static void Instructions(bool addin)
 	{
-		MainCamera(480f);
+		MainCamera(4.8f);
 		GameObject manager = Obj("Instruction Manager");
 		GameObject[] pages = new GameObject[3];
 		for (int i = 0; i < pages.Length; i++)
@@ -138,7 +138,7 @@ internal static class Scenes
 
 	static void Nag()
 	{
-		MainCamera(480f);
+		MainCamera(4.8f);
 		GameObject root = Obj("UI Root");
 		root.AddComponent<UIRoot>();
 		root.AddComponent<FixedNGUIRootWidth>();
@@ -152,8 +152,8 @@ internal static class Scenes
 		nag.buttonBack = NguiButton("button back", nag, 1.5f, "OnBackButton");
 		nag.buttonBack.gameObject.AddComponent<Button_NGUI>();
 		UIViewport viewport = Add<Camera>("viewport camera", null, 0f, 0f).gameObject.AddComponent<UIViewport>();
-		viewport.topLeft = Obj("top left", root, -3f, 4.5f).transform;
-		viewport.bottomRight = Obj("bottom right", root, 3f, -4.5f).transform;
+		viewport.topLeft = Obj("top left", root, -3f, 3f).transform;
+		viewport.bottomRight = Obj("bottom right", root, 3f, 1f).transform;
 	}
 
 	static UIImageButton NguiButton(string name, NagManager_Addin nag, float x, string handler)
@@ -167,7 +167,7 @@ internal static class Scenes
 
 	static void Cinematics()
 	{
-		MainCamera(5.12f);
+		MainCamera(4.8f);
 		CinematicManager cinematics = Obj("cinematic manager").AddComponent<CinematicManager>();
 		cinematics.cinematic1 = Add<UISprite>("cinematic 1", cinematics.gameObject, 0f, 0f);
 		cinematics.cinematic2 = Add<UISprite>("cinematic 2", cinematics.gameObject, 0f, 0f);

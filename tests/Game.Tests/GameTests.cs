@@ -289,7 +289,7 @@ public class GameTests
 		float energy = Play.Gun.energyTarget;
 		Launch.Run("key Escape", "tap button quit", "wait 1");
 
-		Assert.Contains("button button resume", Launch.Run("tap button play", "wait 1", "look"));
+		Assert.Contains("button button resume", Launch.Run("tap button play", "wait 2.5", "look"));
 		Launch.Run("tap button resume", "wait 0.2");
 		Assert.Equal(board, Play.Rows());
 		Assert.Equal(inGun, Play.Gun.snoodNextToFire.type);
@@ -353,12 +353,12 @@ public class GameTests
 	public void TheFirstGameOpensTheInstructionsAndTheSecondWaitsOnThePauseTip()
 	{
 		Launch.Fresh();
-		string first = Launch.Run("tap button play", "wait 1", "tap button classic", "wait 0.2", "look");
+		string first = Launch.Run("tap button play", "wait 2.5", "tap button classic", "wait 0.2", "look");
 		Assert.Contains("page 1: page 1", first);
 		Assert.Contains("board ", first);
 		Launch.Run("tap back button", "key Escape", "tap button quit", "wait 1");
 
-		string second = Launch.Run("tap button play", "wait 1", "tap button classic", "wait 0.2", "look");
+		string second = Launch.Run("tap button play", "wait 2.5", "tap button classic", "wait 0.2", "look");
 		Assert.Contains("jake message: Tip: Use the BACK button to pause the game", second);
 		Launch.Run("press -0.03 0", "release", "wait 1.5");
 		Assert.Equal(0, Play.Manager.gameStats.snoodsUsed);
@@ -388,11 +388,17 @@ public class GameTests
 	public void TheScreenFitScriptsRunInTheirScenes()
 	{
 		Launch.Fresh();
-		Transform about = GameObject.Find("button about").transform;
-		Assert.Equal(about.position - about.position * 480f / 4.8f, about.GetComponent<BoxCollider>().center);
+		Vector3 center = GameObject.Find("button about").GetComponent<BoxCollider>().center;
+		Assert.Equal(0f, center.x, 3);
+		Assert.Equal(0f, center.y, 3);
 		Launch.Run("tap button unlock", "wait 0.1");
 		Assert.Equal(960, GameObject.Find("UI Root").GetComponent<UIRoot>().manualHeight);
-		Assert.NotEqual(new Rect(0f, 0f, 1f, 1f), GameObject.Find("viewport camera").GetComponent<Camera>().rect);
+		Rect view = GameObject.Find("viewport camera").GetComponent<Camera>().rect;
+		Vector3 poem = Camera.main.WorldToScreenPoint(GameObject.Find("poem").transform.position);
+		Assert.True(view.x >= 0f && view.y >= 0f && view.x + view.width <= 1f && view.y + view.height <= 1f);
+		Assert.InRange(view.width, 0.5f, 1f);
+		Assert.InRange(poem.x / Screen.width, view.x, view.x + view.width);
+		Assert.InRange(poem.y / Screen.height, view.y, view.y + view.height);
 
 		Play.Start("button classic");
 		Assert.Equal(4.8f, Camera.main.orthographicSize, 3);

@@ -16,7 +16,8 @@ internal static class Launch
 		Restart(scene);
 	}
 
-	/// <summary>A new process: the game's statics start over (their initializers run again), the prefs stay.</summary>
+	/// <summary>A new process: the game's statics start over (their initializers run again), the prefs stay. It
+	/// returns once the first scene has settled (the menu's buttons slide in from below the screen).</summary>
 	internal static void Restart(string scene = "Top Level Menu")
 	{
 		Type[] types = Array.FindAll(typeof(GameManager).Assembly.GetTypes(), t => !t.ContainsGenericParameters && !t.Name.Contains('<'));
@@ -33,6 +34,7 @@ internal static class Launch
 			rerun.Invoke(null, null);
 		}
 		Host.Boot(scene, 7);
+		Run("wait 1");
 	}
 
 	/// <summary>Runs the player's commands and returns what they print.</summary>

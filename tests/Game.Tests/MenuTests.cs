@@ -43,7 +43,7 @@ public class MenuTests
 	public void PlaySlidesThePlayMenuInAndBackReturns()
 	{
 		Launch.Fresh();
-		string play = Launch.Run("tap button play", "wait 1", "look");
+		string play = Launch.Run("tap button play", "wait 2.5", "look");
 		Assert.DoesNotContain("button button play\n", play);
 		foreach (string line in new[] { "sprite label snood set: Classic", "sprite label difficulty: child", "sprite label controls: AimAndFire",
 			"button button classic", "button button time attack", "button button puzzle", "button button play back" })
@@ -62,14 +62,14 @@ public class MenuTests
 		string credits = Launch.Run("tap button about", "wait 1", "look");
 		Assert.Contains("credits text: Credits", credits);
 		Assert.DoesNotContain("button button play\n", credits);
-		Assert.Contains("button button play\n", Launch.Run("tap button credits back", "look"));
+		Assert.Contains("button button play\n", Launch.Run("tap button credits back", "wait 0.5", "look"));
 	}
 
 	[Fact]
 	public void OptionsStepTheirLabelsToggleTheSoundAndAreKept()
 	{
 		Launch.Fresh();
-		Launch.Run("tap button play", "wait 1");
+		Launch.Run("tap button play", "wait 2.5");
 		Assert.Contains("label snood set: New", Launch.Run("tap button snood set", "look"));
 		foreach (string difficulty in new[] { "easy", "medium", "hard", "evil", "child", "easy" })
 			Assert.Contains("label difficulty: " + difficulty, Launch.Run("tap button difficulty", "look"));
@@ -83,7 +83,7 @@ public class MenuTests
 
 		Launch.Run("quit");
 		Launch.Restart();
-		string kept = Launch.Run("tap button play", "wait 1", "look");
+		string kept = Launch.Run("tap button play", "wait 2.5", "look");
 		foreach (string line in new[] { "label snood set: Classic", "label difficulty: easy", "label controls: AimThenFire", "button music (Off)", "button sounds (Off)" })
 			Assert.Contains(line, kept);
 		Assert.DoesNotContain("music  ", kept);
@@ -157,7 +157,7 @@ public class MenuTests
 		Assert.Contains("poem: Purchase couldn't be completed. Please try again later.", failed);
 		Assert.False(PlayerData.gamePurchased);
 
-		string menu = Launch.Run("tap button back", "tap button play", "wait 1", "look");
+		string menu = Launch.Run("tap button back", "tap button play", "wait 2.5", "look");
 		Assert.DoesNotContain("price:", menu);
 		Assert.Contains("button button classic", menu);
 	}
@@ -173,16 +173,16 @@ public class MenuTests
 		Assert.Contains("poem: YOU ROCK!", thanks);
 		Assert.DoesNotContain("button button purchase", thanks);
 		Assert.True(PlayerData.gamePurchased);
-		Assert.DoesNotContain("button button unlock", Launch.Run("tap button back", "tap button play", "wait 1", "look"));
+		Assert.DoesNotContain("button button unlock", Launch.Run("tap button back", "tap button play", "wait 2.5", "look"));
 	}
 
 	[Fact]
 	public void ResumeShowsOnlyWhileASavedGameIsValid()
 	{
 		Launch.Fresh();
-		Assert.DoesNotContain("button button resume", Launch.Run("tap button play", "wait 1", "look"));
+		Assert.DoesNotContain("button button resume", Launch.Run("tap button play", "wait 2.5", "look"));
 		PlayerPrefsEx.SetBool(GameManager.KEY_VALID_SAVE_GAME, true);
-		Assert.Contains("button button resume", Launch.Run("tap button play back", "wait 1.5", "tap button play", "wait 1", "look"));
+		Assert.Contains("button button resume", Launch.Run("tap button play back", "wait 1.5", "tap button play", "wait 2.5", "look"));
 	}
 
 	[Fact]
@@ -190,7 +190,7 @@ public class MenuTests
 	{
 		Launch.Fresh();
 		Assert.Equal("input blocked: button instructions\n", Launch.Run("tap button play", "tap button instructions"));
-		Assert.Equal("", Launch.Run("wait 1", "tap button play back", "wait 1.5"));
+		Assert.Equal("", Launch.Run("wait 2.5", "tap button play back", "wait 2"));
 		Assert.Equal("input blocked: music\n", Launch.Run("tap button highscore", "tap music"));
 		Assert.Equal("input blocked: music\n", Launch.Run("wait 1", "tap button done", "wait 1", "tap button unlock", "tap music"));
 	}
@@ -199,8 +199,8 @@ public class MenuTests
 	public void EscapeBacksOutOfEachScreenAndQuitsFromTheBareMenu()
 	{
 		Launch.Fresh();
-		Assert.Contains("button button play\n", Launch.Run("tap button about", "wait 1", "key Escape", "look"));
-		Assert.Contains("button button play\n", Launch.Run("tap button play", "wait 1", "key Escape", "wait 1.5", "look"));
+		Assert.Contains("button button play\n", Launch.Run("tap button about", "wait 1", "key Escape", "wait 0.5", "look"));
+		Assert.Contains("button button play\n", Launch.Run("tap button play", "wait 2.5", "key Escape", "wait 1.5", "look"));
 		Assert.DoesNotContain("page 1", Launch.Run("tap button instructions", "wait 1", "key Escape", "wait 1", "look"));
 		Assert.DoesNotContain("price:", Launch.Run("tap button unlock", "key Escape", "look"));
 		Assert.Contains("button button reset", Launch.Run("tap button highscore", "wait 1", "tap button reset", "key Escape", "look"));

@@ -18,7 +18,7 @@ internal static class Play
 		PlayerData.difficulty = difficulty;
 		PlayerData.controlScheme = controls;
 		PlayerData.snoodSet = snoodSet;
-		Launch.Run("tap button play", "wait 1", "tap " + modeButton, "wait 0.2");
+		Launch.Run("tap button play", "wait 2.5", "tap " + modeButton, "wait 0.2");
 	}
 
 	/// <summary>Replaces the board by rows in the saved string's characters, top row first.</summary>
