@@ -82,7 +82,7 @@ public class PlayerDataTests
 		string file = Path.GetTempFileName();
 		PlayerPrefs.Reset(file);
 		Launch.Restart();
-		Launch.Run("wait 1", "tap button play", "wait 2.5", "tap button difficulty");
+		Launch.Run("tap button play", "wait 2.5", "tap button difficulty");
 		GameObject.Find("title").GetComponent<TitleManager>().OnButtonPlayStory();
 		Assert.Contains("sprite cinematic 1: Cinematic01", Launch.Run("wait 1", "look"));
 		Launch.Run("quit");
