@@ -144,7 +144,7 @@ public class AnalyticsComponent : MonoBehaviour {
 		eventParams.Add(EVT_LEVEL_PLAYED, levelId.ToString());
 		LogFlurryEvent(EVT_LEVEL_PLAYED, eventParams, false);
 		ga.TrackPage ("/level/"+modeIn+"/"+diffIn+"/"+levelId+"/"+won);
-		ga.LogEvent ("level Played", VAR_SCORE, modeIn+"-"+diffIn+"-"+levelId, score);
+		ga.LogEvent ("Level Played", VAR_SCORE, modeIn+"-"+diffIn+"-"+levelId, score);
 		ga.LogEvent ("Level Played", "Won", modeIn+"-"+diffIn+"-"+levelId, won ? 1 : 0);
 		// The cast applies before the division, so a length of 150 reports 2.
 		ga.LogEvent ("Level Played", "Time", modeIn+"-"+diffIn+"-"+levelId, (int)length/60);	

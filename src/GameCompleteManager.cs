@@ -116,7 +116,8 @@ public class GameCompleteManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Skips the score panel. With quitFromPause set, a high-score confirmation goes to the menus.
+    /// Skips the score panel. A qualifying score first takes a name; with quitFromPause set, its
+    /// confirmation goes to the menus.
     /// </summary>
     public static void OnQuitFromPauseMenu(GameManager manager)
     {
@@ -124,7 +125,13 @@ public class GameCompleteManager : MonoBehaviour
 
         ins.quitFromPause = true;
         ins.gameManager = manager;
-        ReturnToMenus();
+        if (HighscoreEntryManager.IsShowing()) {
+            ins.OnHighscoreEntryButtonContinue();
+        } else if (PlayerData.IsHighScore(manager.gameStats.GetFinalScore(), manager.options.mode, manager.options.getDifficulty())) {
+            HighscoreEntryManager.ShowHighscoreEntry();
+        } else {
+            ReturnToMenus();
+        }
     }
 
     /// <summary>
@@ -147,7 +154,7 @@ public class GameCompleteManager : MonoBehaviour
                 {
                     case DifficultyEnum.Child:
                     case DifficultyEnum.Easy:
-						((UnityEngine.Component)labelDifficultyWarning).gameObject.active = false;
+						((UnityEngine.Component)labelDifficultyWarning).gameObject.active = true;
                         break;
                     default:
                         // Do nothing

@@ -862,9 +862,9 @@ public class GameManager : MonoBehaviour
 
     private void OnApplicationQuit()
     {
-        // Only a round that is being played or is paused is saved. Game over and the nag screen
-        // are not.
-        if(state == GameState.Play || state == GameState.Pause)
+        // Only a round that is being played or is paused is saved. Game over, the nag screen and
+        // the story's opening cinematic, before any round exists, are not.
+        if((state == GameState.Play || state == GameState.Pause) && gameplayManagerArray != null)
         {
             SaveBoard();
         }

@@ -95,6 +95,7 @@ public class HighscoresManager : MonoBehaviour
 	{
 		UIStateToggleBtn button = buttons[(int)bType];
 		button.SetToggleState("On");
+		currentTab = bType;
 		button.transform.localPosition = new Vector3(button.transform.localPosition.x, button.transform.localPosition.y, -1f);
 
 		// show the scores
@@ -147,6 +148,8 @@ public class HighscoresManager : MonoBehaviour
 
 		GameObject.Find("button done").active = false;
 		GameObject.Find("button reset").active = false;
+		// Update stops, so a second Escape while the menu scene loads finds no hidden button
+		enabled = false;
 
 		LoadingAnimation.ShowAnimation();
 		AudioManager.PlayButtonClick();

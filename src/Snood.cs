@@ -356,10 +356,9 @@ public class Snood : MonoBehaviour
                 }
                 break;
             case SnoodStateEnum.SNOOD_STATE_SPREADING:
-                // Spreading time builds up in 60 fps frame units, unlike disintegratingTime, which
-                // uses seconds. SPREADING_TIME of 0.2 is therefore a fraction of one frame at 60
-                // fps.
-                spreadingTime += deltaTimeFloat;
+                // Spreading time builds up in seconds, like disintegratingTime, so the slide lasts
+                // SPREADING_TIME of 0.2 seconds.
+                spreadingTime += Time.deltaTime;
 
                 if (spreadingTime > SPREADING_TIME)
                 {

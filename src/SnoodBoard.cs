@@ -168,6 +168,21 @@ public class SnoodBoard
 			snoodBeingSent.Destroy();
 			snoodBeingSent = null;
 		}
+		
+		if( snoodToBeLobbed != null )
+		{
+			snoodToBeLobbed.Destroy();
+			snoodToBeLobbed = null;
+		}
+		
+		for(int i = 0; i < spreadingSnoods.Length; ++i)
+		{
+			if( spreadingSnoods[i] != null )
+			{
+				spreadingSnoods[i].Destroy();
+				spreadingSnoods[i] = null;
+			}
+		}
 	}
 	
     public bool UpdateBoard( float deltaTime )
@@ -194,7 +209,7 @@ public class SnoodBoard
 		}
 		else if(destYViseOffset > yViseOffset)
 		{
-			yViseOffset = Mathf.Max(destYViseOffset, yViseOffset + Y_OFFSET_NEGATIVE_JUMP);
+			yViseOffset = Mathf.Min(destYViseOffset, yViseOffset + Y_OFFSET_NEGATIVE_JUMP);
 		}
 		
 		if( dying )
@@ -1292,9 +1307,9 @@ public class SnoodBoard
 		
 		// Each leading all-zero row of nine cells is one row the ceiling has moved down; strip
 		// them and lower the target offset one piece height per row. Example: two zero rows give
-		// STARTING_VISE_OFFSET minus two SNOOD_HEIGHTs. A string that is all zero rows, or shorter
-		// than nine characters, makes Substring throw.
-		while(strip.CompareTo("000000000") == 0)
+		// STARTING_VISE_OFFSET minus two SNOOD_HEIGHTs. A string that is all zero rows is an empty
+		// board and keeps the starting offset; one shorter than nine characters makes Substring throw.
+		while(strip.CompareTo("000000000") == 0 && boardUpdate.TrimStart('0').Length > 0)
 		{
 			destYViseOffset -= GameConstants.SNOOD_HEIGHT;
 			boardUpdate = boardUpdate.Substring(9);
@@ -1634,6 +1649,7 @@ public class SnoodBoard
 		{
 			// Send the snood to the other side
 			gameManager.gameplayManagerArray[1 - gameplayManager.playfieldIndex].snoodBoard.snoodsToBeLobbed.Add(((int)snoodBeingSent.type).ToString());
+			snoodBeingSent.Destroy();
 			snoodBeingSent = null;
 		}
 	}
@@ -1759,7 +1775,7 @@ public class SnoodBoard
 					gameplayManager.lastFiredType = snoodBeingLobbed.type;
 				}
 				
-				snoodBeingLobbedEndPos = new Vector2(getPosX((int)snoodBeingLobbedRowCol.x, (int)snoodBeingLobbedRowCol.y), getPosY((int)snoodBeingLobbedRowCol.x, (int)snoodBeingLobbedRowCol.y));
+				snoodBeingLobbedEndPos = new Vector2(getPosX((int)snoodBeingLobbedRowCol.x, (int)snoodBeingLobbedRowCol.y), getPosY((int)snoodBeingLobbedRowCol.x, (int)snoodBeingLobbedRowCol.y) + yViseOffset);
 				
 				snoodBeingLobbed.setState(SnoodStateEnum.SNOOD_STATE_BEING_LOBBED);
 				snoodBeingLobbedTime = 0.0f;

@@ -173,7 +173,7 @@ public class StyleBonus {
 			if (fireworksActive){
 				maxDelay = fireworksDelays[fireworksDelays.Length-1];
 			}
-			if (styleTimer > maxDelay + FIREWORK_DURATION){
+			if (styleTimer > Mathf.Max(maxDelay + FIREWORK_DURATION, STARS_DURATION)){
 				styleAnimationPlaying = false;
 			} else if (styleTimer < STARS_DURATION){
 				styleX += styleVelocityX * (deltaTime / 1.0f);

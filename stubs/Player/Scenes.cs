@@ -207,6 +207,7 @@ internal static class Scenes
 		complete.buttonExit = Button<UIButtonBase>("button exit", overview, 1.5f, -3f, complete, "OnOverviewButtonExit");
 		complete.buttonContinue = Button<UIButtonBase>("button continue", overview, 0f, -3f, complete, "OnOverviewButtonContinue");
 		complete.labelDifficultyWarning = Add<SpriteText>("label difficulty warning", overview, 0f, -2f);
+		complete.labelDifficultyWarning.Text = "Difficulty warning";
 		string[] figures = { "current round", "base", "style", "snoods used", "snoods used bonus", "clearance bonus", "previous rounds", "total" };
 		complete.scoreLabels = new SpriteText[figures.Length];
 		for (int i = 0; i < figures.Length; i++) complete.scoreLabels[i] = Add<SpriteText>("score " + figures[i], overview, 0f, 3f - 0.6f * i);

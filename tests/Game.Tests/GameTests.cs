@@ -287,7 +287,10 @@ public class GameTests
 		string board = Play.Rows();
 		SnoodTypeEnum inGun = Play.Gun.snoodNextToFire.type, onDeck = Play.Gun.snoodOnDeck.type;
 		float energy = Play.Gun.energyTarget;
-		Launch.Run("key Escape", "tap button quit", "wait 1");
+		Play.Manager.gameStats.score = 500;
+		Assert.Contains("button button highscore continue", Launch.Run("key Escape", "tap button quit", "wait 1", "look"));
+		Assert.Contains("button button play\n", Launch.Run("tap kA", "key Escape", "wait 1", "look"));
+		Assert.Equal("A", PlayerData.bestScoresNames[(int)GameModeEnum.Classic][(int)DifficultyEnum.Hard][0]);
 
 		Assert.Contains("button button resume", Launch.Run("tap button play", "wait 2.5", "look"));
 		Launch.Run("tap button resume", "wait 0.2");
@@ -296,8 +299,21 @@ public class GameTests
 		Assert.Equal(onDeck, Play.Gun.snoodOnDeck.type);
 		Assert.Equal(energy, Play.Gun.energyTarget);
 		Assert.Equal(1, Play.Manager.gameStats.snoodsUsed);
+		Assert.Equal(500, Play.Manager.gameStats.score);
 		Assert.Equal(DifficultyEnum.Hard, Play.Manager.options.difficulty);
 		Assert.False(PlayerPrefsEx.GetBool(GameManager.KEY_VALID_SAVE_GAME));
+	}
+
+	[Fact]
+	public void AGamePausedWhileItsClearedBoardsCeilingRisesResumesIntoTheWin()
+	{
+		Play.Start("button classic", DifficultyEnum.Hard);
+		Play.Board.pushDown();
+		Launch.Run("wait 1");
+		Play.Board.RemoveAllSnoods();
+		Launch.Run("key Escape", "tap button quit", "wait 1", "tap button play", "wait 2.5");
+		Assert.DoesNotContain("Exception", Launch.Logged("tap button resume", "wait 1"));
+		Assert.Contains("button button continue", Launch.Run("look"));
 	}
 
 	[Fact]

@@ -37,6 +37,17 @@ internal static class Launch
 		Run("wait 1");
 	}
 
+	/// <summary>Runs the player's commands and returns what the game logs (a script's exception among it).</summary>
+	internal static string Logged(params string[] commands)
+	{
+		System.IO.TextWriter stderr = Console.Error;
+		System.IO.StringWriter logged = new System.IO.StringWriter();
+		Console.SetError(logged);
+		Run(commands);
+		Console.SetError(stderr);
+		return logged.ToString();
+	}
+
 	/// <summary>Runs the player's commands and returns what they print.</summary>
 	internal static string Run(params string[] commands)
 	{
