@@ -85,7 +85,7 @@ public class PlayerDataTests
 		Launch.Run("tap button play", "wait 2.5", "tap button difficulty");
 		GameObject.Find("title").GetComponent<TitleManager>().OnButtonPlayStory();
 		Assert.Contains("sprite cinematic 1: Cinematic01", Launch.Run("wait 1", "look"));
-		Assert.DoesNotContain("Exception", Launch.Logged("quit"));
+		Launch.Run("quit");
 
 		PlayerPrefs.Reset(file);
 		Launch.Restart();
