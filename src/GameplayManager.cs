@@ -136,7 +136,7 @@ public class GameplayManager
 	public bool UpdateGameplay()
 	{
 		lastUpdateTime = Time.realtimeSinceStartup;
-		float num = Time.deltaTime;
+		float deltaTime = Time.deltaTime;
 		// Only the first playfield reads pointer input; other playfields update without aiming or
 		// firing.
 		if (playfieldIndex == 0)
@@ -147,12 +147,12 @@ public class GameplayManager
 				// after release, because wasMouseClicked carries the press across frames.
 				if (gunEnabled && gameManager.mouseClick)
 				{
-					Vector3 vector = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+					Vector3 pointer = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 					// Angle from the launcher to the pointer, clamped to 0.4..2.7415926 rad. That
 					// is about 23° to 157°, a span of 2.3415926 rad (gunAngleDelta), which keeps
 					// aiming above the horizontal.
-					float f = Mathf.Atan2(vector.y - Gun.SNOOD_NEXT_TO_FIRE_Y_POSITION, vector.x - Gun.SNOOD_NEXT_TO_FIRE_X_POSITION);
-					gun.gunAngleRad = Mathf.Clamp(f, 0.4f, 2.7415926f);
+					float angle = Mathf.Atan2(pointer.y - Gun.SNOOD_NEXT_TO_FIRE_Y_POSITION, pointer.x - Gun.SNOOD_NEXT_TO_FIRE_X_POSITION);
+					gun.gunAngleRad = Mathf.Clamp(angle, gunAngleMin, gunAngleMax);
 					wasMouseClicked = true;
 				}
 				else if (gunEnabled && wasMouseClicked)
@@ -165,17 +165,17 @@ public class GameplayManager
 			{
 				if (gunEnabled && gameManager.mouseClick)
 				{
-					Vector3 vector2 = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+					Vector3 pointer = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 					// Tap and drag: a touch below y = -4.1 in world space fires at once; anything
 					// above it only aims. Releasing just clears the flag and never fires.
-					if (vector2.y < -4.1f)
+					if (pointer.y < -4.1f)
 					{
 						gun.fireSnood();
 					}
 					else
 					{
-						float f2 = Mathf.Atan2(vector2.y - Gun.SNOOD_NEXT_TO_FIRE_Y_POSITION, vector2.x - Gun.SNOOD_NEXT_TO_FIRE_X_POSITION);
-						gun.gunAngleRad = Mathf.Clamp(f2, 0.4f, 2.7415926f);
+						float angle = Mathf.Atan2(pointer.y - Gun.SNOOD_NEXT_TO_FIRE_Y_POSITION, pointer.x - Gun.SNOOD_NEXT_TO_FIRE_X_POSITION);
+						gun.gunAngleRad = Mathf.Clamp(angle, gunAngleMin, gunAngleMax);
 						wasMouseClicked = true;
 					}
 				}
@@ -186,19 +186,19 @@ public class GameplayManager
 			}
 		}
 		// Once set, gameOver stays true even if later board updates return false.
-		gameOver = (gameOver || snoodBoard.UpdateBoard(num));
+		gameOver = (gameOver || snoodBoard.UpdateBoard(deltaTime));
 		vise.UpdateVise();
-		gun.UpdateGun(num);
+		gun.UpdateGun(deltaTime);
 		if (snoodBoard.snoodBeingSent != null)
 		{
-			snoodBoard.updateSnoodBeingSent(num);
+			snoodBoard.updateSnoodBeingSent(deltaTime);
 		}
 		if (snoodBoard.snoodBeingLobbed != null)
 		{
-			snoodBoard.updateSnoodBeingLobbed(num);
+			snoodBoard.updateSnoodBeingLobbed(deltaTime);
 		}
-		styleBonus.UpdateStyle(num);
-		hud.UpdateHUD(num);
+		styleBonus.UpdateStyle(deltaTime);
+		hud.UpdateHUD(deltaTime);
 		return gameOver;
 	}
 	
@@ -227,8 +227,8 @@ public class GameplayManager
 	{
 		int boardType = gameManager.story.getBoardType();
 		Debug.Log("Phase: " + gameManager.story.phase + " - step: " + gameManager.story.step + " - board type: " + boardType);
-		int num = -1;
-		bool flag = false;
+		int puzzleNumber = -1;
+		bool mixMode = false;
 		if (boardType == 2)
 		{
 			snoodBoard.updateFromString(savedBoard);
@@ -236,19 +236,19 @@ public class GameplayManager
 		}
 		if (boardType == 0)
 		{
-			num = gameManager.story.getPuzzleNumber();
+			puzzleNumber = gameManager.story.getPuzzleNumber();
 		}
 		else
 		{
-			flag = gameManager.story.getMixMode();
+			mixMode = gameManager.story.getMixMode();
 		}
-		if (boardType == 1 && !flag)
+		if (boardType == 1 && !mixMode)
 		{
 			initializeRandomGameBoard(false);
 		}
 		else if (boardType == 0)
 		{
-			gameManager.puzzle.loadPuzzle(num);
+			gameManager.puzzle.loadPuzzle(puzzleNumber);
 			initializeGameBoardWithPuzzle(gameManager.puzzle);
 		}
 		else
@@ -316,10 +316,10 @@ public class GameplayManager
 	/// </summary>
 	public void initializeRandomGameBoard(bool mixed)
 	{
-		bool flag = false;
-		for (int i = 0; i < 13; i++)
+		bool classicSet = false;
+		for (int i = 0; i < GameConstants.BOARD_HEIGHT; i++)
 		{
-			for (int j = 0; j < 9; j++)
+			for (int j = 0; j < GameConstants.BOARD_WIDTH; j++)
 			{
 				SnoodTypeEnum snoodTypeEnum = gameManager.getRandomSnoodType(snoodRand);
 				SnoodMoodEnum randomStartingMood = gameManager.getRandomStartingMood(moodRand);
@@ -339,29 +339,29 @@ public class GameplayManager
 					randomStartingMood = SnoodMoodEnum.SNOOD_MOOD_ASLEEP;
 				}
 				// The classic or boss set carries over from earlier cells unless something below
-				// sets it, because flag is declared outside the loop and never reset.
+				// sets it, because classicSet is declared outside the loop and never reset.
 				if (gameManager.options.mode == GameModeEnum.Story)
 				{
 					if (gameManager.story.phase == 0 && gameManager.story.step == 0)
 					{
-						flag = true;
+						classicSet = true;
 					}
 				}
 				else if (mixed)
 				{
 					// On mixed boards each cell independently has a 50% chance of using the
 					// classic set.
-					flag = (boardRand.nextFloat() < 0.5f);
+					classicSet = (boardRand.nextFloat() < 0.5f);
 				}
 				else if (gameManager.options.snoodSet == SnoodSet.Classic)
 				{
-					flag = true;
+					classicSet = true;
 				}
 				Snood snood;
 				if (i < getBoardLastRow())
 				{
 					snood = GameManager.InstanciateSnood();
-					snood.InitSnood(snoodTypeEnum, randomStartingMood, flag ? SnoodSet.Classic : SnoodSet.New, SnoodStateEnum.SNOOD_STATE_IN_BOARD, i, j, gameManager, this);
+					snood.InitSnood(snoodTypeEnum, randomStartingMood, classicSet ? SnoodSet.Classic : SnoodSet.New, SnoodStateEnum.SNOOD_STATE_IN_BOARD, i, j, gameManager, this);
 					snood.xPos = snoodBoard.getXPosition(j, i);
 					snood.yPos = snoodBoard.getYPosition(j, i);
 					snood.draw();
@@ -380,9 +380,9 @@ public class GameplayManager
 	
 	public void initializeGameBoardWithPuzzle(Puzzle puzzle)
 	{
-		for (int i = 0; i < 13; i++)
+		for (int i = 0; i < GameConstants.BOARD_HEIGHT; i++)
 		{
-			for (int j = 0; j < 9; j++)
+			for (int j = 0; j < GameConstants.BOARD_WIDTH; j++)
 			{
 				SnoodTypeEnum puzzleEntry = puzzle.getPuzzleEntry(i, j);
 				SnoodMoodEnum randomStartingMood = gameManager.getRandomStartingMood(moodRand);
@@ -423,8 +423,7 @@ public class GameplayManager
 	
 	public int updateSnoodBoardConnections()
 	{
-		int result = snoodBoard.updateConnections();
-		return result;
+		return snoodBoard.updateConnections();
 	}
 	
 	/// <summary>
@@ -433,66 +432,66 @@ public class GameplayManager
 	/// </summary>
 	public void buildBoardSnoodGroupLists()
 	{
-		List<List<Snood>> list = new List<List<Snood>>();
+		List<List<Snood>> typeBuckets = new List<List<Snood>>();
 		// Twelve buckets, one per type; a snood's type is mapped to bucket (int)type - 1, so a
 		// type value of 0 or above 12 would fall outside the buckets.
 		for (int i = 0; i < 12; i++)
 		{
-			list.Add(new List<Snood>());
+			typeBuckets.Add(new List<Snood>());
 		}
 		// Cleared before the rebuild so no stale list is reachable while the groups are being
 		// rebuilt.
 		snoodGroupManager = null;
-		for (int j = 0; j < 13; j++)
+		for (int j = 0; j < GameConstants.BOARD_HEIGHT; j++)
 		{
-			for (int k = 0; k < 9; k++)
+			for (int k = 0; k < GameConstants.BOARD_WIDTH; k++)
 			{
 				Snood snood = snoodBoard.getSnood(k, j);
-				if (!(snood == null) && !snood.getSleeping())
+				if (snood != null && !snood.getSleeping())
 				{
 					snood.group = null;
-					List<Snood> list2 = list[(int)snood.type - 1];
-					list2.Add(snood);
+					List<Snood> bucket = typeBuckets[(int)snood.type - 1];
+					bucket.Add(snood);
 				}
 			}
 		}
 		snoodGroupManager = new List<List<Snood>>();
-		while (list.Count > 0)
+		while (typeBuckets.Count > 0)
 		{
-			List<Snood> list3 = list[0];
-			list.RemoveAt(0);
-			while (list3.Count > 0)
+			List<Snood> bucket = typeBuckets[0];
+			typeBuckets.RemoveAt(0);
+			while (bucket.Count > 0)
 			{
-				Snood snood2 = list3[0];
-				list3.RemoveAt(0);
-				bool flag = false;
+				Snood snood = bucket[0];
+				bucket.RemoveAt(0);
+				bool placed = false;
 				// Single pass: a snood joins the first group of its type that holds a neighbour.
 				// Chains that only connect through a later snood stay split here and are joined by
 				// the merge pass below.
-				for (int l = 0; l < snoodGroupManager.Count && !flag; l++)
+				for (int l = 0; l < snoodGroupManager.Count && !placed; l++)
 				{
-					List<Snood> list4 = snoodGroupManager[l];
-					Snood snood3 = list4[0];
-					if (snood2.type == snood3.type)
+					List<Snood> group = snoodGroupManager[l];
+					Snood member = group[0];
+					if (snood.type == member.type)
 					{
-						for (int m = 0; m < list4.Count && !flag; m++)
+						for (int m = 0; m < group.Count && !placed; m++)
 						{
-							snood3 = list4[m];
-							if (snood2.isNeighbor(snood3) && snood2.type == snood3.type)
+							member = group[m];
+							if (snood.isNeighbor(member) && snood.type == member.type)
 							{
-								snood2.group = list4;
-								list4.Add(snood2);
-								flag = true;
+								snood.group = group;
+								group.Add(snood);
+								placed = true;
 							}
 						}
 					}
 				}
-				if (!flag)
+				if (!placed)
 				{
-					List<Snood> list5 = new List<Snood>(1);
-					list5.Add(snood2);
-					snoodGroupManager.Add(list5);
-					snood2.group = snoodGroupManager[snoodGroupManager.Count - 1];
+					List<Snood> newGroup = new List<Snood>(1);
+					newGroup.Add(snood);
+					snoodGroupManager.Add(newGroup);
+					snood.group = snoodGroupManager[snoodGroupManager.Count - 1];
 				}
 			}
 		}
@@ -501,39 +500,39 @@ public class GameplayManager
 		// further group is still checked.
 		for (int n = 0; n < snoodGroupManager.Count; n++)
 		{
-			List<Snood> list4 = snoodGroupManager[n];
-			int num = n + 1;
-			while (num < snoodGroupManager.Count)
+			List<Snood> group = snoodGroupManager[n];
+			int other = n + 1;
+			while (other < snoodGroupManager.Count)
 			{
-				List<Snood> list6 = snoodGroupManager[num];
-				if (isNeighboringGroup(list4, list6, false))
+				List<Snood> otherGroup = snoodGroupManager[other];
+				if (isNeighboringGroup(group, otherGroup, false))
 				{
-					while (list6.Count > 0)
+					while (otherGroup.Count > 0)
 					{
-						Snood snood4 = list6[0];
-						list6.RemoveAt(0);
-						snood4.group = list4;
-						// Each move builds a new list instead of adding to list4 in place, so
-						// list4 ends up as a fresh list per merge. The loop below resets every
+						Snood moved = otherGroup[0];
+						otherGroup.RemoveAt(0);
+						moved.group = group;
+						// Each move builds a new list instead of adding to group in place, so
+						// group ends up as a fresh list per merge. The loop below resets every
 						// member's group to the final list so all of them share one reference.
-						List<Snood> list7 = new List<Snood>();
-						list7.AddRange(list4);
-						list7.Add(snood4);
-						list4 = list7;
+						List<Snood> grown = new List<Snood>();
+						grown.AddRange(group);
+						grown.Add(moved);
+						group = grown;
 					}
-					// The absorbed group is removed before slot n is replaced, which keeps num
+					// The absorbed group is removed before slot n is replaced, which keeps other
 					// pointing at the next candidate.
-					snoodGroupManager.RemoveAt(num);
-					snoodGroupManager[n] = list4;
-					for (int num2 = 0; num2 < list4.Count; num2++)
+					snoodGroupManager.RemoveAt(other);
+					snoodGroupManager[n] = group;
+					for (int m = 0; m < group.Count; m++)
 					{
-						Snood snood2 = list4[num2];
-						snood2.group = list4;
+						Snood member = group[m];
+						member.group = group;
 					}
 				}
 				else
 				{
-					num++;
+					other++;
 				}
 			}
 		}
