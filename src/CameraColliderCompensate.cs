@@ -8,10 +8,10 @@ public class CameraColliderCompensate : MonoBehaviour
 	private void LateUpdate()
 	{
 		if(!init){
-			float cameraSize = (base.GetComponent<UIButtonBase>()).renderCamera.orthographicSize;
-			BoxCollider _bc = (BoxCollider)base.GetComponent<BoxCollider>();
+			float cameraSize = GetComponent<UIButtonBase>().renderCamera.orthographicSize;
+			BoxCollider _bc = GetComponent<BoxCollider>();
 			// Offset is position × (1 − size/baseSize), so it is zero when size equals baseSize.
-			_bc.center = base.transform.position - (base.transform.position * cameraSize / baseSize);
+			_bc.center = transform.position - (transform.position * cameraSize / baseSize);
 			init = true;
 		}
 	}

@@ -38,7 +38,7 @@ public class CountDownAnimation : MonoBehaviour
         ins.transform.position = new Vector3(0.0f, 0.0f, ins.transform.position.z);
         ins.gameObject.transform.rotation = Quaternion.identity;
 
-        ((ins.GetComponent<PackedSprite>())).PlayAnim(0);
+        ins.GetComponent<PackedSprite>().PlayAnim(0);
         yield return  new WaitForSeconds(3f);
         ins.rigidbody.isKinematic = false;
         var rRangeX = Random.Range(-10000, 10000);

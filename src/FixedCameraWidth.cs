@@ -7,7 +7,7 @@ public class FixedCameraWidth : MonoBehaviour
         // Scales the scene's size by 640/1024, so 5.12 becomes 3.2.
         float fixOrthosizeHeight = camera.orthographicSize * 640 / 1024;
         // The ratio of width:height
-        float aspectRatio = (float) camera.aspect;
+        float aspectRatio = camera.aspect;
         // Uses long side over short side in either orientation, so the ratio is at least 1. For
         // example, 3.2 × 1.775 gives 5.68.
         if (aspectRatio < 1.0f) {

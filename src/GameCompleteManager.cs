@@ -46,12 +46,12 @@ public class GameCompleteManager : MonoBehaviour
 
 	private void Start()
 	{
-		((UIPanelBase)panelGameOverview).Dismiss();
+		panelGameOverview.Dismiss();
 	}
 
 	public static void Dismiss()
 	{
-		((UIPanelBase)ins.panelGameOverview).Dismiss();
+		ins.panelGameOverview.Dismiss();
 	}
 
     public static void OnGameEnded(GameManager manager)
@@ -140,11 +140,11 @@ public class GameCompleteManager : MonoBehaviour
     /// </summary>
     private void InitSingleplayerScore()
     {
-        ((UIPanelBase)ins.panelGameOverview).BringIn();
-		((UnityEngine.Component)buttonTryAgain).gameObject.active = false;
-		((UnityEngine.Component)buttonContinue).gameObject.active = false;
-		((UnityEngine.Component)buttonExit).gameObject.active = false;
-		((UnityEngine.Component)labelDifficultyWarning).gameObject.active = false;
+        ins.panelGameOverview.BringIn();
+		buttonTryAgain.gameObject.active = false;
+		buttonContinue.gameObject.active = false;
+		buttonExit.gameObject.active = false;
+		labelDifficultyWarning.gameObject.active = false;
 		
 		switch (gameManager.options.mode)
         {
@@ -154,7 +154,7 @@ public class GameCompleteManager : MonoBehaviour
                 {
                     case DifficultyEnum.Child:
                     case DifficultyEnum.Easy:
-						((UnityEngine.Component)labelDifficultyWarning).gameObject.active = true;
+						labelDifficultyWarning.gameObject.active = true;
                         break;
                     default:
                         // Do nothing
@@ -169,12 +169,12 @@ public class GameCompleteManager : MonoBehaviour
         GameStats gameStats = gameManager.gameStats;
         if (gameStats.won)
         {
-			((UnityEngine.Component)buttonContinue).gameObject.active = true;
+			buttonContinue.gameObject.active = true;
         }
         else
         {
-			((UnityEngine.Component)buttonTryAgain).gameObject.active = true;
-			((UnityEngine.Component)buttonExit).gameObject.active = true;
+			buttonTryAgain.gameObject.active = true;
+			buttonExit.gameObject.active = true;
         }
         // CurrentRound shows totalScore and Base shows score. Total adds previous rounds to this
         // round, e.g. 1200 + 350 = 1550.
@@ -281,7 +281,7 @@ public class GameCompleteManager : MonoBehaviour
             }
             // The panel's button calls onContinueOKEvent, which resets and returns to the menus.
             JakePanel.Show(message, onContinueOKEvent);
-            ((UIPanelBase)panelGameOverview).Dismiss();
+            panelGameOverview.Dismiss();
         }
 
         AudioManager.PlayButtonClick();

@@ -260,7 +260,7 @@ public class Gun
 		top = playfieldRect.y;
 		bottom = top + playfieldRect.height;
 		
-		float gunScaler = (float)playfieldRect.width/320f;
+		float gunScaler = playfieldRect.width/320f;
 		int tackShift = 0;
 		int energyShift = 0;
 	}

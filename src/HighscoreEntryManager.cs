@@ -27,19 +27,19 @@ public class HighscoreEntryManager : MonoBehaviour
 		// The scene must contain an object named "highscore name", or this throws.
 		highscoreName = GameObject.Find("highscore name").GetComponent<SpriteText>();
 		panelHighscoreEntry = gameObject.GetComponent<UIEZPanel>();
-		((UIPanelBase)panelHighscoreEntry).Dismiss();
+		panelHighscoreEntry.Dismiss();
 		showing = false;
 	}
 	
 	public static void ShowHighscoreEntry() {
 		ins.showing = true;
-		((UIPanelBase)ins.panelHighscoreEntry).BringIn();
+		ins.panelHighscoreEntry.BringIn();
 		ins.nameEntered = false;
 	}
 
 	public static void Dismiss()
 	{
-		((UIPanelBase)ins.panelHighscoreEntry).Dismiss();
+		ins.panelHighscoreEntry.Dismiss();
 		ins.showing = false;
 	}
 

@@ -17,13 +17,13 @@ public class JakePanel : MonoBehaviour
 
 	private void Start()
 	{
-		panel = base.GetComponent<UIEZPanel>();
-		((UIPanelBase)panel).Dismiss();
+		panel = GetComponent<UIEZPanel>();
+		panel.Dismiss();
 	}
 
 	public void OnButtonJakeContinue()
 	{
-		((UIPanelBase)panel).Dismiss();
+		panel.Dismiss();
 		// The callback is optional. With none set, the button just closes the panel.
 		if (showCallback != null) {
 			showCallback();
@@ -35,6 +35,6 @@ public class JakePanel : MonoBehaviour
 		ins.message.Text = text;
 		// Replaces any earlier callback, so only the latest Show's callback runs.
 		ins.showCallback = callback;
-		((UIPanelBase)ins.panel).BringIn();
+		ins.panel.BringIn();
 	}
 }

@@ -1129,7 +1129,7 @@ public class SnoodBoard
 	public float getPosY(int col, int row) 
 	{
 		// get y
-		float yOffset = GameConstants.SNOOD_HEIGHT2 + ((float)row * GameConstants.SNOOD_HEIGHT);
+		float yOffset = GameConstants.SNOOD_HEIGHT2 + (row * GameConstants.SNOOD_HEIGHT);
 		return (-yOffset); 
 	}
 	
@@ -1141,7 +1141,7 @@ public class SnoodBoard
 		int row = (int) (Mathf.Min(-(yIn-yViseOffset)/(GameConstants.SNOOD_HEIGHT), 12));
 		int col = (int) (Mathf.Min((rowIsOffset(row) ? xIn - GameConstants.SNOOD_WIDTH2 : xIn)/GameConstants.SNOOD_WIDTH, 8));
 		
-		return new Vector2((float)col, (float)row);
+		return new Vector2(col, row);
 	}
 	
 	public Snood getSnood(int col, int row)
@@ -1754,7 +1754,7 @@ public class SnoodBoard
 		}
 		
 		// Returns the column in x and the row in y, matching the order setPosition uses.
-		return new Vector2((float)transition, moveTo[transition]);
+		return new Vector2(transition, moveTo[transition]);
 	}
 	
 	public void lobSnoodIfOneAvailable()
