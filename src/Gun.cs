@@ -168,7 +168,6 @@ public class Gun
 			if ( deckToGunFrameCounter == 0 )
 			{
 				snoodNextToFire = snoodOnDeck;
-				SnoodTypeEnum ebt = snoodNextToFire.type;
 				
 				snoodNextToFire.state = SnoodStateEnum.SNOOD_STATE_IN_GUN;
 				snoodNextToFire.xPos = SNOOD_NEXT_TO_FIRE_X_POSITION;
